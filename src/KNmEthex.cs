@@ -37,8 +37,7 @@ namespace KNmEthexBD
         {
             Set_Appserver(g_valueA, g_valueB);
             // A result of 1 is taken as a failed login and its text is raised to the client; a
-            // ProgramLogin that caught a transport error returns 0, so that failure is not raised
-            // here.
+            // ProgramLogin that caught a transport error also returns 1.
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
             {
                 throw new System.Runtime.InteropServices.COMException(g_Txterror);
@@ -52,13 +51,15 @@ namespace KNmEthexBD
         #endregion
 
         /// <summary>
-        /// Replaces the channel without closing the previous one, and remembers the two values so a
+        /// Aborts the previous channel and replaces it, and remembers the two values so a
         /// reconnect can reuse them.
         /// </summary>
         public void Set_Appserver(string valueA, string valueB)
         {
             g_valueA = valueA;
             g_valueB = valueB;
+            if (com != null)
+                ((System.ServiceModel.IClientChannel)com).Abort();
             com = new KactusDiscovery.ServiceWrapper<ServiceReference.IKNmEthexWCF>(valueA, valueB).Channel;				
         }
         void OnChannelFaulted(object sender, EventArgs e)
@@ -66,9 +67,10 @@ namespace KNmEthexBD
         }
 
         /// <summary>
-        /// On a communication error or timeout the call is sent once more after reconnecting; a
-        /// second failure inside the handler reaches the client as a raw .NET exception, not
-        /// through the catch blocks below.
+        /// On a communication error the call is sent once more after reconnecting; a second failure
+        /// inside the handler reaches the client as a raw .NET exception, not through the catch
+        /// blocks below. A timeout reconnects without resending, since the server may already have
+        /// applied the delta.
         /// </summary>
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
         {
@@ -99,15 +101,10 @@ namespace KNmEthexBD
                 return b;
 
             }
-            catch (System.TimeoutException)
+            catch (System.TimeoutException a)
             {
                 InicializaServer();
-                object c = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (c == null)
-                {
-                    return System.DBNull.Value;
-                }
-                return c;
+                throw new System.Runtime.InteropServices.COMException(a.GetType().FullName + this.Message);
             }
             catch (Exception a)
             {
@@ -350,13 +347,13 @@ namespace KNmEthexBD
             {
                 p_data_out = 0;
                 p_txtError= a.Message;
-                return 0;
+                return 1;
             }
             catch (System.TimeoutException a)
             {
                 p_data_out = 0;
                 p_txtError = a.Message;
-                return 0;
+                return 1;
             }
             catch (Exception a)
             {
@@ -539,8 +536,9 @@ namespace KNmEthexBD
         }
 
         /// <summary>
-        /// Retried once after reconnecting on a communication error or timeout; the input is cast
-        /// again because the first cast lies inside the failed try.
+        /// Retried once after reconnecting on a communication error; the input is cast again because
+        /// the first cast lies inside the failed try. A timeout reconnects without a retry, since
+        /// the server may already have run the statement.
         /// </summary>
         public int EjecutarSQL(object pDataIN, out object pDataOUT, out string pStError)
         {
@@ -566,14 +564,10 @@ namespace KNmEthexBD
                 pDataOUT = o;
                 return y;
             }
-            catch (System.TimeoutException)
+            catch (System.TimeoutException a)
             {
                 InicializaServer();
-                d = (object[])pDataIN;
-                object[] a;
-                int y = com.EjecutarSQL(d, out a, out pStError);
-                pDataOUT = a;
-                return y;
+                throw new System.Runtime.InteropServices.COMException(a.GetType().FullName + "  " + this.Message);
             }
             catch (Exception a)
             {

@@ -18,6 +18,9 @@ namespace AppServer
         /// <summary>One line per call received, in order.</summary>
         public static readonly List<string> Llamadas = new List<string>();
 
+        /// <summary>The operation after which the session's connection is dropped before the reply.</summary>
+        public static string CortarTras;
+
         string usuario;
         readonly List<object> proveedores = new List<object>();
 
@@ -53,6 +56,11 @@ namespace AppServer
             Console.WriteLine(linea);
             if (operacion != "ProgramLogin" && usuario == null)
                 throw new FaultException("No hay sesión: llame primero a ProgramLogin");
+            if (operacion == CortarTras)
+            {
+                CortarTras = null;
+                OperationContext.Current.Channel.Abort();
+            }
         }
 
         object Proveedor(string operacion, string ProviderName, params object[] argumentos)

@@ -78,6 +78,11 @@ namespace KNmEthexBD.Tests
             int errores;
             object dueño = null;
             Assert.Equal(DBNull.Value, cliente.AS_ApplyUpdates("P", new object[] { 1 }, 0, out errores, ref dueño));
+            // The server applies the delta and the reply is lost: it is reported, not sent again.
+            AppServer.AppServer.CortarTras = "AS_ApplyUpdates";
+            Assert.Contains("El tiempo de inactividad", Assert.Throws<COMException>(() => cliente.AS_ApplyUpdates("P", new object[] { 2 }, 0, out errores, ref dueño)).Message);
+            Assert.Single(AppServer.AppServer.Llamadas, l => l == "AS_ApplyUpdates P, {2}, 0, null");
+            Assert.Equal(DBNull.Value, cliente.AS_ApplyUpdates("P", new object[] { 3 }, 0, out errores, ref dueño));
         }
 
         [Fact]
@@ -113,6 +118,9 @@ namespace KNmEthexBD.Tests
             Assert.Equal(2, cliente.EjecutarSQL(new object[] { "select", 1 }, out salida, out error));
             Assert.Equal(new object[] { "select", 1 }, salida);
             Assert.Equal("", error);
+            AppServer.AppServer.CortarTras = "EjecutarSQL";
+            Assert.Contains("El tiempo de inactividad", Assert.Throws<COMException>(() => cliente.EjecutarSQL(new object[] { "insert" }, out salida, out error)).Message);
+            Assert.Single(AppServer.AppServer.Llamadas, l => l == "EjecutarSQL insert");
         }
 
         [Fact]
@@ -132,7 +140,10 @@ namespace KNmEthexBD.Tests
             object parametros = 5, dueño = null, salida;
             string error;
             Assert.Equal(new object[] { "P", "", 5 }, cliente.AS_GetRecords("P", -1, out registros, 0, "", ref parametros, ref dueño));
+            // Mono reports the lost session as a timeout: the statement is not sent again, but the
+            // next one runs on the new session.
             ReabrirServidor();
+            Assert.Throws<COMException>(() => cliente.EjecutarSQL(new object[] { "select" }, out salida, out error));
             Assert.Equal(1, cliente.EjecutarSQL(new object[] { "select" }, out salida, out error));
         }
 
