@@ -13,7 +13,7 @@ namespace KNmEthexBD
         /// Must be called before any other member, because it creates the service channel they all
         /// use.
         /// </summary>
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string pStServidor, string pStServicio);
         /// <summary>
         /// On a transport error returns 0 and fills p_txtError instead of raising a COM error.
         /// </summary>

@@ -35,7 +35,7 @@ namespace KNmEthexBD
         /// </summary>
         void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_Servidor, g_Servicio);
             // A result of 1 is taken as a failed login and its text is raised to the client; a
             // ProgramLogin that caught a transport error also returns 1.
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
@@ -47,20 +47,20 @@ namespace KNmEthexBD
         /// Kept only so InicializaServer can repeat the last login after a reconnect.
         /// </summary>
         private object g_data_in, g_data_out;
-        private string g_Txterror, g_valueA, g_valueB;
+        private string g_Txterror, g_Servidor, g_Servicio;
         #endregion
 
         /// <summary>
         /// Aborts the previous channel and replaces it, and remembers the two values so a
         /// reconnect can reuse them.
         /// </summary>
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string pStServidor, string pStServicio)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_Servidor = pStServidor;
+            g_Servicio = pStServicio;
             if (com != null)
                 ((System.ServiceModel.IClientChannel)com).Abort();
-            com = new KactusDiscovery.ServiceWrapper<ServiceReference.IKNmEthexWCF>(valueA, valueB).Channel;				
+            com = new KactusDiscovery.ServiceWrapper<ServiceReference.IKNmEthexWCF>(pStServidor, pStServicio).Channel;
         }
         void OnChannelFaulted(object sender, EventArgs e)
         {

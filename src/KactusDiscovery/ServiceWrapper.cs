@@ -7,16 +7,16 @@ using System.Runtime.Serialization;
 namespace KactusDiscovery
 {
     /// <summary>
-    /// Opens a channel to the service named valueB on the server valueA (host:port) over net.tcp,
+    /// Opens a channel to the service named servicio on the server servidor (host:port) over net.tcp,
     /// which gives the session that the contract requires.
     /// </summary>
     public class ServiceWrapper<T>
     {
         public T Channel { get; private set; }
 
-        public ServiceWrapper(string valueA, string valueB)
+        public ServiceWrapper(string servidor, string servicio)
         {
-            ChannelFactory<T> factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None), new EndpointAddress(string.Format("net.tcp://{0}/{1}", valueA, valueB)));
+            ChannelFactory<T> factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None), new EndpointAddress(string.Format("net.tcp://{0}/{1}", servidor, servicio)));
             TiposConocidos.Aplicar(factory.Endpoint.Contract);
             Channel = factory.CreateChannel();
         }
