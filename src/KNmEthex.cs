@@ -333,9 +333,8 @@ namespace KNmEthexBD
             try
             {
                 g_data_in = p_data_in;
-                object[] d = (object[])p_data_in;
                 object[] v;
-                int r = com.ProgramLogin(d, out v, out p_txtError);
+                int r = com.ProgramLogin((object[])p_data_in, out v, out p_txtError);
                 p_data_out = v;
                 return r;
             }
@@ -461,9 +460,8 @@ namespace KNmEthexBD
         {
             try
             {
-                object[] f = (object[])pArrPrograma;
                 object[] c;
-                com.BuscarPathProgramaArreglo(f, pStParams, pStTipUsua, pStCodUsua, out c);
+                com.BuscarPathProgramaArreglo((object[])pArrPrograma, pStParams, pStTipUsua, pStCodUsua, out c);
                 pDataOUT = c;
             }
             catch (System.ServiceModel.FaultException a)
@@ -488,9 +486,7 @@ namespace KNmEthexBD
         {
             try
             {
-                object[] f = (object[])pDataIN;
-                int c = com.GenerarRMT(f);
-                return c;
+                return com.GenerarRMT((object[])pDataIN);
             }
             catch (System.ServiceModel.FaultException a)
             {
@@ -498,7 +494,7 @@ namespace KNmEthexBD
             }
             catch (System.ServiceModel.CommunicationException a)
             {
-                throw new System.Runtime.InteropServices.COMException(a.GetType().FullName + "  " + this.Message); ;
+                throw new System.Runtime.InteropServices.COMException(a.GetType().FullName + "  " + this.Message);
             }
             catch (System.TimeoutException a)
             {
@@ -514,8 +510,7 @@ namespace KNmEthexBD
         {
             try
             {
-                object[] f = (object[])pDataIN;
-                com.AsignaEmpresa(f);
+                com.AsignaEmpresa((object[])pDataIN);
             }
             catch (System.ServiceModel.FaultException a)
             {
@@ -536,18 +531,15 @@ namespace KNmEthexBD
         }
 
         /// <summary>
-        /// Retried once after reconnecting on a communication error; the input is cast again because
-        /// the first cast lies inside the failed try. A timeout reconnects without a retry, since
-        /// the server may already have run the statement.
+        /// Retried once after reconnecting on a communication error. A timeout reconnects without a
+        /// retry, since the server may already have run the statement.
         /// </summary>
         public int EjecutarSQL(object pDataIN, out object pDataOUT, out string pStError)
         {
-            object[] d;
             try
             {
-                d = (object[])pDataIN;
                 object[] r;
-                int t = com.EjecutarSQL(d, out r, out pStError);
+                int t = com.EjecutarSQL((object[])pDataIN, out r, out pStError);
                 pDataOUT = r;
                 return t;
             }
@@ -558,9 +550,8 @@ namespace KNmEthexBD
             catch (System.ServiceModel.CommunicationException)
             {
                 InicializaServer();
-                d = (object[])pDataIN;
                 object[] o;
-                int y = com.EjecutarSQL(d, out o, out pStError);
+                int y = com.EjecutarSQL((object[])pDataIN, out o, out pStError);
                 pDataOUT = o;
                 return y;
             }
