@@ -15,7 +15,7 @@ namespace KNmEthexBD
         /// </summary>
         void Set_Appserver(string pStServidor, string pStServicio);
         /// <summary>
-        /// On a transport error returns 0 and fills p_txtError instead of raising a COM error.
+        /// On a transport error returns 1 and fills p_txtError instead of raising a COM error.
         /// </summary>
         int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError);
         int Generic(object pDataIN, out object pDataOUT);
